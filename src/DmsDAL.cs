@@ -31,7 +31,7 @@ namespace DMS.AccessDAL
         public DataTable GetUserInfo()
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append(" select * from [User] ");
+            strSql.Append(" select * from DMS_USER ");
 
             DataTable dt = Provider.Instance(Conn,DbContext).DataTable(strSql.ToString());
 

@@ -98,7 +98,7 @@ namespace DMS.AccessDAL
                 ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
                 if (ds != null && ds.Tables[0].Rows.Count > 0)
                 {
-                    Leveln = int.Parse(ds.Tables[0].Rows[0]["Leveln"].ToString());
+                    Leveln = int.Parse(ds.Tables[0].Rows[0]["Leveln"].ToString()) + 1;
                 }
 
                 strSql = "select id from tblFolder where parentid=" + parentid;
@@ -117,7 +117,7 @@ namespace DMS.AccessDAL
                     order = 1;
                 }
 
-                strSql = "Insert into tblFolder(parentid,foldername,ordernum,remark,createdate,Leveln) values(" + parentid + ",'" + EscapeSql(folderName) + "'," + order + ",'" + EscapeSql(folderName) + "','" + DateTime.Now.ToString() + "'," + Leveln + ")";
+                strSql = "Insert into tblFolder(parentid,foldername,ordernum,remark,createdate,Leveln) values(" + parentid + ",'" + EscapeSql(folderName) + "'," + order + ",'" + EscapeSql(remarks) + "','" + DateTime.Now.ToString() + "'," + Leveln + ")";
                 Provider.Instance(Conn,DbContext).Execute(strSql);
 
                 strSql = "select id from  tblFolder where parentid=" + parentid + " and foldername='" + EscapeSql(folderName) + "'";
@@ -417,7 +417,7 @@ namespace DMS.AccessDAL
             IList flist = new ArrayList();
             try
             {
-                string strSql = "select id,ZSName from tblZSTX  order by orderNum";
+                string strSql = "select id,ZSName from tblZSTX where parentid=0 order by orderNum";
                 DataSet ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
                 if (ds != null && ds.Tables.Count > 0)
                 {
@@ -670,13 +670,13 @@ namespace DMS.AccessDAL
                         dms.fileName = dr["FileName"].ToString();
                         dms.filePath = dr["FilePath"].ToString();
                         dms.fullFileName = dr["FileName"].ToString();
-                        if (int.Parse(dr["filesize"].ToString()) < 1024)
+                        if (int.Parse(dr["filesize"].ToString()) < 1048576)
                         {
-                            dms.fileSize = (Convert.ToDouble(dr["filesize"])).ToString("0.00") + "KB";
+                            dms.fileSize = (Convert.ToDouble(dr["filesize"]) / 1024).ToString("0.00") + "KB";
                         }
                         else
                         {
-                            dms.fileSize = (Convert.ToDouble(dr["filesize"]) / 1024).ToString("0.00") + "MB";
+                            dms.fileSize = (Convert.ToDouble(dr["filesize"]) / 1024 / 1024).ToString("0.00") + "MB";
                         }
 
                         dms.fileType = dr["FileType"].ToString();

@@ -991,7 +991,31 @@ namespace DMS.AccessDAL
  
         public int dms_filelinkNote(int fileid, string filename, int noteID, int linktype, int operType)
         {
-            return 0;
+            int result = -1;
+            try
+            {
+                string strSql = "";
+                DataSet ds;
+                if (operType == 1)
+                {
+                    strSql = "select FileID from tblfileLinkNote where FileID=? and NoteID=?";
+                    ds = Provider.Instance(Conn, DbContext).DataSet(strSql, fileid, noteID);
+                    if (ds == null || ds.Tables[0].Rows.Count <= 0)
+                    {
+                        strSql = "insert into tblfileLinkNote (FileID,FileName,NoteID,LinkType) values(?,?,?,?)";
+                        Provider.Instance(Conn, DbContext).Execute(strSql, fileid, filename, noteID, linktype);
+                    }
+                }
+                else
+                {
+                    strSql = "delete from tblfileLinkNote where FileID=? and NoteID=?";
+                    Provider.Instance(Conn, DbContext).Execute(strSql, fileid, noteID);
+                }
+                result = 1;
+            }
+            catch { }
+
+            return result;
         }
 
         #endregion
@@ -1253,7 +1277,7 @@ namespace DMS.AccessDAL
             StringBuilder strSql = new StringBuilder();
             strSql.Append(" select id,parentID,PlanName,PlanTitle,PlanText,MajorLevel,MajorLevelName,UrgentLevel,UrgentLevelName,ExecFreq,ExecFreqName,ExecDay,PlanStatus,PlanStatusName,attachmentname from [QPlanList] ");
 
-                strSql.Append("  where (getdate() between TaskStartDate and TaskEndDate) and (WarnBeforTime<getdate()) order by parentID,id");
+                strSql.Append("  where (now() between TaskStartDate and TaskEndDate) and (WarnBeforTime<now()) order by parentID,id");
             
             try
             {

@@ -140,11 +140,11 @@ namespace DMS.AccessDAL
           if(groupid!="")
             SqlWhere+= string.Format(" and a.groupid={0} ",SqlIdList(groupid));
           if(displayname!="")
-             SqlWhere+= string.Format(" and a.displayname like '*{0}*' ",SqlText(displayname));
+             SqlWhere+= string.Format(" and a.displayname like '%{0}%' ",SqlText(displayname));
           if(email!="")
-             SqlWhere+= string.Format(" and a.email like '*{0}*' ",SqlText(email));
+             SqlWhere+= string.Format(" and a.email like '%{0}%' ",SqlText(email));
           if(phone!="")
-             SqlWhere+= string.Format(" and a.phone like '*{0}*' ",SqlText(phone));
+             SqlWhere+= string.Format(" and a.phone like '%{0}%' ",SqlText(phone));
           StringBuilder SqlStr = new StringBuilder();
           SqlStr.AppendFormat(" select a.id,a.groupid,b.groupname,a.displayname,a.email,a.phone from  DMS_Contacts a left join DMS_ContactsGroup b on a.groupid=b.id where 1=1 {0} order by a.addtime desc",SqlWhere);
           DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
@@ -235,9 +235,8 @@ namespace DMS.AccessDAL
       public void UpdateContactsGroupID(string oldGroupid)
       {
           StringBuilder SqlStr = new StringBuilder();
-          // This sets groupid to 1 on the DMS_Contacts row whose id equals the argument. Errors
-          // propagate to the caller.
-          SqlStr.AppendFormat(" update  DMS_Contacts  set groupid=1 where id={0} ", SqlIdList(oldGroupid));       
+          // This moves every contact of the group to group 1. Errors propagate to the caller.
+          SqlStr.AppendFormat(" update  DMS_Contacts  set groupid=1 where groupid={0} ", SqlIdList(oldGroupid));       
         Provider.Instance(Conn, DbContext).Execute(SqlStr.ToString());
       }
 #endregion
@@ -569,11 +568,10 @@ namespace DMS.AccessDAL
           StringBuilder SqlStr = new StringBuilder();
           //附加条件
           string SqlWhere = string.Empty;
-          // The id filters on the box row's own id, not on emailid. A value of 0 or less adds no
-          // filter.
+          // The id filters on the mail's id (emailid). A value of 0 or less adds no filter.
           if (id > 0)
           {
-            SqlWhere += string.Format(" and a.id={0} ", id);
+            SqlWhere += string.Format(" and a.emailid={0} ", id);
           }
           // A flag filter is applied only for "true" or "false", trimmed and in any case. An empty
           // string or any other text adds no filter.
@@ -654,7 +652,7 @@ namespace DMS.AccessDAL
           string SqlWhere = string.Empty;
           if (id > 0)
           {
-            SqlWhere += string.Format(" and a.id={0} ", id);
+            SqlWhere += string.Format(" and a.emailid={0} ", id);
           }
           if (haveAttach != "")
           {
@@ -705,7 +703,7 @@ namespace DMS.AccessDAL
           string SqlWhere = string.Empty;
           if (id > 0)
           {
-            SqlWhere += string.Format(" and a.id={0} ", id);
+            SqlWhere += string.Format(" and a.emailid={0} ", id);
           }
           if (haveAttach != "")
           {
@@ -850,7 +848,7 @@ namespace DMS.AccessDAL
           string SqlWhere = string.Empty;
           if (id > 0)
           {
-            SqlWhere += string.Format(" and a.id={0} ", id);
+            SqlWhere += string.Format(" and a.emailid={0} ", id);
           }
           // Only "true" or "false" filter, the same as in the inbox query. Other text adds no
           // filter.
