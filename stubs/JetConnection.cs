@@ -1,6 +1,8 @@
 // Stand-in for the Jet OLE DB engine of Microsoft Access, which does not run here. It hands the
 // SQL that this project writes on to SQLite through Mono.Data.Sqlite, turning into SQLite what
-// Jet does otherwise for that SQL, and no more: it is no Jet engine.
+// Jet does otherwise for that SQL, and no more: it is no Jet engine. It turns `delete * from`,
+// #yyyy-MM-dd# dates and the schema's Jet types, supplies Now(), Weekday() and Day() (IIf is
+// SQLite's own), compares date columns as dates, and gives whole numbers back as Int32.
 using System;
 using System.Data;
 using System.Data.Common;
