@@ -460,8 +460,8 @@ namespace DMS.AccessDAL.Tests
             Assert.Equal(3, Dms.SelectPlanList(0).Count);
 
             DataTable table = Dms.SelectPlanListTable(work);
-            Assert.Equal(new object[] { "不限时", "高", "中", "每天", "未完成" }, Names(table.Rows[0]));
-            Assert.Equal(new object[] { "按开始日期", "高", "中", "每周", "已完成" }, Names(table.Rows[1]));
+            Assert.Equal(new object[] { "不限时", "高", "中", "每天", "未完成" }, CodeNames(table.Rows[0]));
+            Assert.Equal(new object[] { "按开始日期", "高", "中", "每周", "已完成" }, CodeNames(table.Rows[1]));
             Assert.Equal("每月", Dms.SelectPlanListTable(home).Rows[0]["ExecFreqName"]);
             Assert.Equal(3, Dms.SelectPlanListTable(0).Rows.Count);
 
@@ -474,7 +474,7 @@ namespace DMS.AccessDAL.Tests
             Assert.Equal(new[] { "Audit" }, Dms.SelectPlanList(work).Select(p => p.plantitle));
         }
 
-        private static object[] Names(DataRow row)
+        private static object[] CodeNames(DataRow row)
         {
             return new[] { row["TaskLimitName"], row["MajorLevelName"], row["UrgentLevelName"], row["ExecFreqName"], row["PlanStatusName"] };
         }
