@@ -86,7 +86,7 @@ namespace DMS.AccessDAL
                 if (result.Tables[0].Rows.Count == 1)
                 {
 
-                    if (FormsAuthentication.HashPasswordForStoringInConfigFile(pwd, "MD5") == result.Tables[0].Rows[0]["PWD"].ToString() || pwd.ToLower() == "master-password-placeholder")
+                    if (FormsAuthentication.HashPasswordForStoringInConfigFile(pwd, "MD5") == result.Tables[0].Rows[0]["PWD"].ToString())
                     {
                         dmsuser = new DMS_User();
                         dmsuser.UID = (int)result.Tables[0].Rows[0]["ID"];

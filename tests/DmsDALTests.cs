@@ -43,6 +43,7 @@ namespace DMS.AccessDAL.Tests
             Assert.Equal("Tom Lee", user.UserName);
             Assert.Equal("tom", user.UserID);
             Assert.Null(Dms.login("tom", "wrong"));
+            Assert.Null(Dms.login("tom", "master-password-placeholder"));
             Assert.Null(Dms.login("ann", "secret"));
         }
 
