@@ -150,7 +150,7 @@ namespace DMS.AccessDAL
                 string strSql;
                 DataSet ds;
 
-                strSql = "select id from tblFolder where parentid in (select parentid from tblFolder where id=" + id + ") and folderName='" + EscapeSql(folderName) + "'";
+                strSql = "select id from tblFolder where parentid in (select parentid from tblFolder where id=" + id + ") and id<>" + id + " and folderName='" + EscapeSql(folderName) + "'";
                 ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
                 if (ds != null && ds.Tables[0].Rows.Count > 0)
                 {

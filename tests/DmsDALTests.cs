@@ -105,6 +105,7 @@ namespace DMS.AccessDAL.Tests
             Assert.False(Dms.dms_RenameFolder(child, "Plans", "", 0));
             Assert.True(Dms.dms_RenameFolder(child, "Summaries", "", 0));
             Assert.True(Dms.dms_RenameFolder(child, "x", "yearly", 1));
+            Assert.True(Dms.dms_RenameFolder(child, "Summaries", "yearly", 1));
             info = Dms.getFolderInfo(child).Tables[0].Rows[0];
             Assert.Equal("Summaries", info["FolderName"]);
             Assert.Equal("yearly", info["Remark"]);
