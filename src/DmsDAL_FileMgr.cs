@@ -1357,7 +1357,6 @@ namespace DMS.AccessDAL
 
                 strSql = strSql + "plantitle='" + EscapeSql(Planlist.plantitle) + "'";
                 strSql = strSql + ",plantext='" + EscapeSql(Planlist.plantext) + "'";
-                strSql = strSql + ",CreateDate='" + DateTime.Now.ToString() + "'";
                 strSql = strSql + ",ModifyDate='" + DateTime.Now.ToString() + "'";
                 strSql = strSql + ",tasklimit=" + Planlist.tasklimit + "";
                 if (Planlist.taskstartdate.Trim() == "")

@@ -469,7 +469,9 @@ namespace DMS.AccessDAL.Tests
 
             items[1].plantitle = "Audit";
             items[1].taskstartdate = "";
+            Sql("update tblPlanList set CreateDate=? where ID=?", "2026-01-01 08:00:00", items[1].id);
             Assert.Equal(1, Dms.dms_EditPlanlist(items[1]));
+            Assert.Equal("2026-01-01 08:00:00", Dms.SelectPlanList(work)[1].createdate);
             Assert.Equal("Audit", Dms.SelectPlanList(work)[1].plantitle);
             Assert.Equal("", Dms.SelectPlanList(work)[1].taskstartdate);
             Assert.Equal(1, Dms.dms_delPlanList(items[0].id));
