@@ -1248,9 +1248,9 @@ namespace DMS.AccessDAL
             StringBuilder strSql = new StringBuilder();
 
             strSql.Append("select id,parentID,PlanName,PlanTitle,PlanText,Createdate,ModifyDate,TaskLimit,tasklimitname,TaskStartDate,TaskEndDate,WarnBeforTime,MajorLevel,MajorLevelName,UrgentLevel,UrgentLevelName,ExecFreq,ExecFreqName,ExecDay,PlanStatus,PlanStatusName,attachmentname from [QPlanList] ");
-            strSql.Append("  where PlanStatus=0 and (TaskLimit=1 or TaskLimit=2 and (TaskStartDate<NOW()) ");
+            strSql.Append("  where PlanStatus=0 and (TaskLimit=1 or TaskLimit=2 and (TaskStartDate<NOW())) ");
 
-            strSql.Append(" AND (ExecFreq=1 OR (ExecFreq=3 and weekday(now())-1<>6  and weekday(now())-1<>7)) or(ExecFreq=5 and weekday(now())-1=5) or (ExecFreq=7 and day(now())>=24) )");
+            strSql.Append(" AND (ExecFreq=1 OR (ExecFreq=3 and weekday(now())-1<>6  and weekday(now())-1<>0) or(ExecFreq=5 and weekday(now())-1=5) or (ExecFreq=7 and day(now())>=24) )");
 
             strSql.Append(" ORDER BY UrgentLevel,MajorLevel,id ");
             try

@@ -496,6 +496,9 @@ namespace DMS.AccessDAL.Tests
             Dms.dms_AddPlanlist(Item(plan, "ended", 2, 1, 0, yesterday, yesterday, yesterday));
             Dms.dms_AddPlanlist(Item(plan, "weekly", 2, 5, 0, yesterday, tomorrow, tomorrow));
             Dms.dms_AddPlanlist(Item(plan, "monthly", 2, 7, 0, yesterday, tomorrow, tomorrow));
+            Dms.dms_AddPlanlist(Item(plan, "workdays", 1, 3, 0, "", "", ""));
+            Dms.dms_AddPlanlist(Item(plan, "any week", 1, 5, 0, "", "", ""));
+            Dms.dms_AddPlanlist(Item(plan, "weekly later", 2, 5, 0, tomorrow, tomorrow, tomorrow));
 
             List<object> due = new List<object> { "daily", "started", "ended" };
             if (DateTime.Now.DayOfWeek == DayOfWeek.Friday)
@@ -505,6 +508,14 @@ namespace DMS.AccessDAL.Tests
             if (DateTime.Now.Day >= 24)
             {
                 due.Add("monthly");
+            }
+            if (DateTime.Now.DayOfWeek != DayOfWeek.Saturday && DateTime.Now.DayOfWeek != DayOfWeek.Sunday)
+            {
+                due.Add("workdays");
+            }
+            if (DateTime.Now.DayOfWeek == DayOfWeek.Friday)
+            {
+                due.Add("any week");
             }
             Assert.Equal(due, Dms.SelectWaitPlanListTable().Rows.Cast<DataRow>().Select(r => r["PlanTitle"]));
             Assert.Equal(new object[] { "started" }, Dms.SelectValidatePlanList().Rows.Cast<DataRow>().Select(r => r["PlanTitle"]));
