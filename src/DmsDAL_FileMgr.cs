@@ -1317,9 +1317,9 @@ namespace DMS.AccessDAL
                 strSql = strSql + ",'" + DateTime.Now.ToString() + "'";
                 strSql = strSql + ",'" + DateTime.Now.ToString() + "'";
                 strSql = strSql + "," + Planlist.tasklimit+"";
-                strSql = strSql + ",'" + EscapeSql(Planlist.taskstartdate) + "'";
-                strSql = strSql + ",'" + EscapeSql(Planlist.taskenddate) + "'";
-                strSql = strSql + ",'" + EscapeSql(Planlist.warnbefortime) + "'";
+                strSql = strSql + "," + (Planlist.taskstartdate.Trim() == "" ? "null" : "'" + EscapeSql(Planlist.taskstartdate) + "'");
+                strSql = strSql + "," + (Planlist.taskenddate.Trim() == "" ? "null" : "'" + EscapeSql(Planlist.taskenddate) + "'");
+                strSql = strSql + "," + (Planlist.warnbefortime.Trim() == "" ? "null" : "'" + EscapeSql(Planlist.warnbefortime) + "'");
                 strSql = strSql + "," + Planlist.majorlevel + "";
                 strSql = strSql + "," + Planlist.urgentlevel + "";
                 strSql = strSql + "," + Planlist.execfreq + "";
