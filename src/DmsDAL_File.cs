@@ -481,7 +481,7 @@ namespace DMS.AccessDAL
                 {
                     strSql = "select max(orderNum)+1 as Num from tblzstx where parentid=" + parentid;
                     ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
-                    if (ds != null && ds.Tables[0].Rows.Count > 0 && ds.Tables[0].Rows[0]["Num"] != null && ds.Tables[0].Rows[0]["Num"] != "")
+                    if (ds != null && ds.Tables[0].Rows.Count > 0 && ds.Tables[0].Rows[0]["Num"] != null && ds.Tables[0].Rows[0]["Num"].ToString() != "")
                     {
                         order = (int)ds.Tables[0].Rows[0]["Num"];
                     }
@@ -493,7 +493,7 @@ namespace DMS.AccessDAL
                 strSql = "Insert into tblzstx(parentid,zsName,ordernum,remark,createdate,isSystem) values(" + parentid + ",'" + EscapeSql(zstxName) + "'," + order + ",'" + EscapeSql(remarks) + "','" + DateTime.Now.ToString() + "',0)";
                 Provider.Instance(Conn,DbContext).Execute(strSql);
 
-                strSql = "select id from  tblzstx where parentid=" + parentid + " and zsName='" + EscapeSql(zstxName) + "'";
+                strSql = "select max(id) from  tblzstx where parentid=" + parentid + " and zsName='" + EscapeSql(zstxName) + "'";
                 object _ob = Provider.Instance(Conn,DbContext).ExecuteScalar(strSql);
                 if (_ob != null)
                 {
@@ -536,7 +536,7 @@ namespace DMS.AccessDAL
                     {
                         strSql = "select max(orderNum)+1 as Num from tblzstx ";
                         ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
-                        if (ds != null && ds.Tables[0].Rows.Count > 0 && ds.Tables[0].Rows[0]["Num"] != null && ds.Tables[0].Rows[0]["Num"] != "")
+                        if (ds != null && ds.Tables[0].Rows.Count > 0 && ds.Tables[0].Rows[0]["Num"] != null && ds.Tables[0].Rows[0]["Num"].ToString() != "")
                         {
                             order = (int)ds.Tables[0].Rows[0]["Num"];
                         }
@@ -776,11 +776,11 @@ namespace DMS.AccessDAL
                             dms.fullFileName = fil.FullName;
                             if (fil.Length / 1024 < 1024)
                             {
-                                dms.fileSize = (Convert.ToDouble(fil.Length / 1024)).ToString("0.00") + "KB";
+                                dms.fileSize = (Convert.ToDouble(fil.Length) / 1024).ToString("0.00") + "KB";
                             }
                             else
                             {
-                                dms.fileSize = (Convert.ToDouble(fil.Length / 1024) / 1024).ToString("0.00") + "MB";
+                                dms.fileSize = (Convert.ToDouble(fil.Length) / 1024 / 1024).ToString("0.00") + "MB";
                             }
                             dms.fileType = fil.Extension.Replace(".", "");
                             dms.modifyDate = dr["VaildDate"].ToString();
