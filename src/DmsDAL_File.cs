@@ -136,7 +136,7 @@ namespace DMS.AccessDAL
         }
 
         /// <summary>
-        /// 修改文件夹名称Ａ
+        /// 修改文件夹名称
         /// </summary>
         /// <param name="id"></param>
         /// <param name="folderName"></param>

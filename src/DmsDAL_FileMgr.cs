@@ -737,7 +737,7 @@ namespace DMS.AccessDAL
         }
 
         /// <summary>
-        /// 修改笔记本名称Ａ
+        /// 修改笔记本名称
         /// </summary>
         /// <param name="NoteBookID"></param>
         /// <param name="NoteBookName"></param>
