@@ -751,8 +751,8 @@ namespace DMS.AccessDAL
             {
                 if (Isall == 0)
                 {
-                    string dq = DateTime.Now.ToString("yyyy-MM-dd");
-                    strSql = "select  * from tbltempfile where VaildDate>=#" + dq + "# order by id desc";
+                    string today = DateTime.Now.ToString("yyyy-MM-dd");
+                    strSql = "select  * from tbltempfile where VaildDate>=#" + today + "# order by id desc";
                 }
                 else
                 {

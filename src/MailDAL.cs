@@ -919,29 +919,29 @@ namespace DMS.AccessDAL
         try
         {
           StringBuilder SqlStr = new StringBuilder();
-          string SqlWhere = string.Empty; ;
+          string SqlSet = string.Empty;
           //只更新行数据的状态
           if (IsReaded != '0')
           {
-            SqlWhere += string.Format(",IsReaded='{0}' ", SqlText(IsReaded));
+            SqlSet += string.Format(",IsReaded='{0}' ", SqlText(IsReaded));
           }
           if (IsReply != '0')
           {
-            SqlWhere += string.Format(",IsReply='{0}' ", SqlText(IsReply));
+            SqlSet += string.Format(",IsReply='{0}' ", SqlText(IsReply));
           }
           if (IsForward != '0')
           {
-            SqlWhere += string.Format(",IsForward='{0}' ", SqlText(IsForward));
+            SqlSet += string.Format(",IsForward='{0}' ", SqlText(IsForward));
           }
           if (IsAttach != '0')
           {
-            SqlWhere += string.Format(",IsAttach='{0}' ", SqlText(IsAttach));
+            SqlSet += string.Format(",IsAttach='{0}' ", SqlText(IsAttach));
           }
           // If all four flags are '0', no statement runs and the method returns 0.
-          if (SqlWhere != "")
+          if (SqlSet != "")
           {
             // The id goes through SqlIdList, so a value that fails to parse updates no row.
-            SqlStr.AppendFormat(" update DMS_EMailInfo set {0} where id={1}", SqlWhere.TrimStart(new char[] { ',' }), SqlIdList(id));
+            SqlStr.AppendFormat(" update DMS_EMailInfo set {0} where id={1}", SqlSet.TrimStart(new char[] { ',' }), SqlIdList(id));
             rs = Provider.Instance(Conn, DbContext).Execute(SqlStr.ToString());
           }
         }
