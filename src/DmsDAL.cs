@@ -33,9 +33,7 @@ namespace DMS.AccessDAL
             StringBuilder strSql = new StringBuilder();
             strSql.Append(" select * from DMS_USER ");
 
-            DataTable dt = Provider.Instance(Conn,DbContext).DataTable(strSql.ToString());
-
-            return dt;
+            return Provider.Instance(Conn,DbContext).DataTable(strSql.ToString());
         }
 
         /// <summary>

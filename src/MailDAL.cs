@@ -35,8 +35,7 @@ namespace DMS.AccessDAL
         {
           StringBuilder SqlStr = new StringBuilder();
           SqlStr.AppendFormat(" select * from DMS_ContactsGroup   order by SortID,ID");
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -74,8 +73,7 @@ namespace DMS.AccessDAL
         {
           StringBuilder SqlStr = new StringBuilder();
           SqlStr.AppendFormat(" select * from DMS_Contacts where GroupID={0}   order by addtime desc", groupid);
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -110,8 +108,7 @@ namespace DMS.AccessDAL
           }
           StringBuilder SqlStr = new StringBuilder();
           SqlStr.AppendFormat(" select a.id,a.groupid,b.groupname,a.displayname,a.email,a.phone from DMS_Contacts a\r\nleft join DMS_ContactsGroup b on  a.groupid=b.id  where 1=1 {0}  order by a.addtime desc",SqlWhere);
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -147,8 +144,7 @@ namespace DMS.AccessDAL
              SqlWhere+= string.Format(" and a.phone like '%{0}%' ",SqlText(phone));
           StringBuilder SqlStr = new StringBuilder();
           SqlStr.AppendFormat(" select a.id,a.groupid,b.groupname,a.displayname,a.email,a.phone from  DMS_Contacts a left join DMS_ContactsGroup b on a.groupid=b.id where 1=1 {0} order by a.addtime desc",SqlWhere);
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -167,8 +163,7 @@ namespace DMS.AccessDAL
         {
           StringBuilder SqlStr = new StringBuilder();
           SqlStr.AppendFormat("  select * from DMS_ContactsGroup   where Groupname='{0}' ", SqlText(groupname));
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -289,8 +284,7 @@ namespace DMS.AccessDAL
           StringBuilder SqlStr = new StringBuilder();
           // A null email throws on Trim, and the method returns null.
           SqlStr.AppendFormat(" select * from DMS_BlackList where email like '%{0}%' order by Addtime desc ", SqlText(email.Trim()));
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -470,8 +464,7 @@ namespace DMS.AccessDAL
           {
             SqlStr.AppendFormat(" select MIN(a.EmailID) from DMS_EMailInbox a left join DMS_EMailInfo b on a.emailid=b.id  where 1=1 {0} order by 1 desc  ", SqlWhere);
           }
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -506,8 +499,7 @@ namespace DMS.AccessDAL
           {
             SqlStr.AppendFormat(" select MIN(a.EmailID) from DMS_EMailSent a left join DMS_EMailInfo b on a.emailid=b.id  where 1=1 {0} order by 1 desc  ", SqlWhere);
           }
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -542,8 +534,7 @@ namespace DMS.AccessDAL
           {
             SqlStr.AppendFormat(" select MIN(a.EmailID) from DMS_EMailDraft a left join DMS_EMailInfo b on a.emailid=b.id  where 1=1 {0} order by 1 desc  ", SqlWhere);
           }
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -627,8 +618,7 @@ namespace DMS.AccessDAL
           }
           // The left join returns all inbox rows, newest intotime first.
           SqlStr.AppendFormat(" select b.*,a.UID from DMS_EMailInbox a left join DMS_EMailInfo b on a.emailid=b.id  where 1=1 {0} order by b.intotime desc  ", SqlWhere);
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -679,8 +669,7 @@ namespace DMS.AccessDAL
             }
           }
           SqlStr.AppendFormat(" select b.*, a.sendstate,a.ErrorMsg from DMS_EMailSent a left join DMS_EMailInfo b on a.emailid=b.id  where 1=1 {0} order by b.intotime desc  ", SqlWhere);
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -717,8 +706,7 @@ namespace DMS.AccessDAL
             }
           }
           SqlStr.AppendFormat(" select b.* from DMS_EMailDraft a left join DMS_EMailInfo b on a.emailid=b.id  where 1=1 {0} order by b.intotime desc  ", SqlWhere);
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -816,7 +804,6 @@ namespace DMS.AccessDAL
           {
             // The message rows in DMS_EMailInfo are deleted first, then the trash entries. The
             // result is the number of trash rows removed.
-            SqlStr.Remove(0, SqlStr.Length);
             SqlStr.AppendFormat(" Delete * from  DMS_EMailInfo where id in ({0}) ", SqlIdList(idList));
             Provider.Instance(Conn, DbContext).Execute(SqlStr.ToString());
 
@@ -875,8 +862,7 @@ namespace DMS.AccessDAL
             }
           }
           SqlStr.AppendFormat(" select b.* from DMS_EMailTrash a left join DMS_EMailInfo b on a.emailid=b.id  where 1=1 {0} order by b.intotime desc  ", SqlWhere);
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
@@ -895,8 +881,7 @@ namespace DMS.AccessDAL
           StringBuilder SqlStr = new StringBuilder();
           // This returns every inbox UID, with no filter.
           SqlStr.Append( " select UID from DMS_EMailInBox  ");
-          DataTable dt = Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
-          return dt;
+          return Provider.Instance(Conn, DbContext).DataTable(SqlStr.ToString());
         }
         catch
         {
