@@ -147,11 +147,8 @@ namespace DMS.AccessDAL
             bool result = false;
             try
             {
-                string strSql;
-                DataSet ds;
-
-                strSql = "select id from tblFolder where parentid in (select parentid from tblFolder where id=" + id + ") and id<>" + id + " and folderName='" + EscapeSql(folderName) + "'";
-                ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
+                string strSql = "select id from tblFolder where parentid in (select parentid from tblFolder where id=" + id + ") and id<>" + id + " and folderName='" + EscapeSql(folderName) + "'";
+                DataSet ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
                 if (ds != null && ds.Tables[0].Rows.Count > 0)
                 {
 
@@ -217,8 +214,7 @@ namespace DMS.AccessDAL
         public DataSet getFolderInfo(int folderID)
         {
             string strSql = "Select id,parentid,foldername,ordernum,remark,createdate,modifydate,Leveln from tblFolder where id=" + folderID;
-            DataSet ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
-            return ds;
+            return Provider.Instance(Conn,DbContext).DataSet(strSql);
 
         }
 
@@ -396,8 +392,7 @@ namespace DMS.AccessDAL
             bool result = false;
             try
             {
-                string strSql = "";
-                strSql = "update tblfolder set parentid=" + parentID + " where id=" + id;
+                string strSql = "update tblfolder set parentid=" + parentID + " where id=" + id;
                 Provider.Instance(Conn,DbContext).Execute(strSql);
                 result = true;
             }

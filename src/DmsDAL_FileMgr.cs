@@ -133,13 +133,13 @@ namespace DMS.AccessDAL
             try
             {
                 string strSql = "insert into tblfilehistory (FileID,FileVer,FileName,FileCreateBy,FileVerDate,BackupDate) ";
-                strSql = strSql + "Values(" + fileID + "," + fileVer.ToString() + ",'" + EscapeSql(fileName) + "','" + EscapeSql(oldFileCreateBy) + "','" + EscapeSql(FileVerDate) + "','" + DateTime.Now.ToString() + "')";
+                strSql = strSql + "Values(" + fileID + "," + fileVer + ",'" + EscapeSql(fileName) + "','" + EscapeSql(oldFileCreateBy) + "','" + EscapeSql(FileVerDate) + "','" + DateTime.Now.ToString() + "')";
 
 
                 Provider.Instance(Conn,DbContext).Execute(strSql);
                 fileVer = fileVer + 1;
-                strSql = "update tblfile set fileVer=" + fileVer.ToString() + ",FileCreateBy='" + EscapeSql(FileCreateBy) + "',FileLastDate='" + DateTime.Now.ToString() + "',FileMD5='"+EscapeSql(filemd5)+"',FilePath='"+EscapeSql(FilePath)+"'";
-                strSql = strSql + " where id=" + fileID.ToString();
+                strSql = "update tblfile set fileVer=" + fileVer + ",FileCreateBy='" + EscapeSql(FileCreateBy) + "',FileLastDate='" + DateTime.Now.ToString() + "',FileMD5='"+EscapeSql(filemd5)+"',FilePath='"+EscapeSql(FilePath)+"'";
+                strSql = strSql + " where id=" + fileID;
                 Provider.Instance(Conn,DbContext).Execute(strSql);
                 result = true;
             }
@@ -162,7 +162,7 @@ namespace DMS.AccessDAL
             try
             {
                 string strSql = "";
-                if (isLock == true)
+                if (isLock)
                 {
                     strSql = "update tblfile set islock=1 where Id=" + fileID;
                     Provider.Instance(Conn,DbContext).Execute(strSql);
@@ -194,9 +194,7 @@ namespace DMS.AccessDAL
             bool result = false;
             try
             {
-                string strSql = "";
-
-                strSql = "update tblfile set fileName='" + EscapeSql(newFileName) + "' where Id=" + fileID;
+                string strSql = "update tblfile set fileName='" + EscapeSql(newFileName) + "' where Id=" + fileID;
                 Provider.Instance(Conn,DbContext).Execute(strSql);
 
 
@@ -269,9 +267,7 @@ namespace DMS.AccessDAL
             int result = -1;
             try
             {
-                string strSql = "";
-
-                strSql = "update tblfile set Remark='" + EscapeSql(remark) + "' where Id=" + fileid;
+                string strSql = "update tblfile set Remark='" + EscapeSql(remark) + "' where Id=" + fileid;
                 Provider.Instance(Conn,DbContext).Execute(strSql);
 
                 result = 1;
@@ -333,9 +329,7 @@ namespace DMS.AccessDAL
             List<DMS_FileList> dmslist = new List<DMS_FileList>();
             try
             {
-                string strSql = "";
-
-                strSql = "select * from  vwFile_TranAlike";
+                string strSql = "select * from  vwFile_TranAlike";
 
                 DataSet ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
                 if (ds != null && ds.Tables.Count > 0)
@@ -384,10 +378,8 @@ namespace DMS.AccessDAL
             List<DMS_FileList> dmslist = new List<DMS_FileList>();
             try
             {
-                StringBuilder myStringBuilder = new StringBuilder();
-
-                myStringBuilder.Append("SELECT * from vwFile_Tranlike");
-                DataSet ds = Provider.Instance(Conn,DbContext).DataSet(myStringBuilder.ToString());
+                string strSql = "SELECT * from vwFile_Tranlike";
+                DataSet ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
                 if (ds != null && ds.Tables.Count > 0)
                 {
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
@@ -436,12 +428,10 @@ namespace DMS.AccessDAL
             List<DMS_FileList> dmslist = new List<DMS_FileList>();
             try
             {
-                StringBuilder myStringBuilder = new StringBuilder();
-
-                myStringBuilder.Append("SELECT * from vwFile_tranNotLike");
+                string strSql = "SELECT * from vwFile_tranNotLike";
                 
 
-                DataSet ds = Provider.Instance(Conn,DbContext).DataSet(myStringBuilder.ToString());
+                DataSet ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
                 if (ds != null && ds.Tables.Count > 0)
                 {
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
@@ -787,11 +777,8 @@ namespace DMS.AccessDAL
             int result = -1;
             try
             {
-                string strSql = "";
-                DataSet ds = null;
-
-                strSql = "select id from tblNoteBookList where parentID=" + ID;
-                ds = Provider.Instance(Conn, DbContext).DataSet(strSql);
+                string strSql = "select id from tblNoteBookList where parentID=" + ID;
+                DataSet ds = Provider.Instance(Conn, DbContext).DataSet(strSql);
                 if (ds != null && ds.Tables[0].Rows.Count > 0)
                 {
 
@@ -904,7 +891,6 @@ namespace DMS.AccessDAL
                 {
                     return -2;
                 }
-                strSql = "";
                 strSql = "Insert into tblNoteBookList(ParentID,NoteTitle,NoteText,CreateDate,ModifyDate,attachmentname) values(";
                 strSql += notelist.parentID;
                 strSql = strSql + ",'" + EscapeSql(notelist.notetitle) + "'";
@@ -938,7 +924,6 @@ namespace DMS.AccessDAL
                 {
                     return -2;
                 }
-                strSql = "";
                 strSql = "update  tblNoteBookList set ";
 
                 strSql = strSql + " NoteTitle='" + EscapeSql(notelist.notetitle) + "'";
@@ -966,10 +951,7 @@ namespace DMS.AccessDAL
             int result = -1;
             try
             {
-                string strSql = "";
-                DataSet ds = null;
-
-                strSql = "delete from tblfileLinkNote where NoteID=" + ID;
+                string strSql = "delete from tblfileLinkNote where NoteID=" + ID;
                 Provider.Instance(Conn,DbContext).Execute(strSql);
                 strSql = "delete from tblPlanLinkNote where NoteID=" + ID;
                 Provider.Instance(Conn,DbContext).Execute(strSql);
@@ -1128,11 +1110,8 @@ namespace DMS.AccessDAL
             int result = -1;
             try
             {
-                string strSql;
-                DataSet ds = null;
-
-                strSql = "select id from tblPlanList where parentID=" + ID;
-                ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
+                string strSql = "select id from tblPlanList where parentID=" + ID;
+                DataSet ds = Provider.Instance(Conn,DbContext).DataSet(strSql);
                 if (ds != null && ds.Tables[0].Rows.Count > 0)
                 {
 
@@ -1309,22 +1288,21 @@ namespace DMS.AccessDAL
                 {
                     return -2;
                 }
-                strSql = "";
                 strSql = "Insert into tblPlanlist(ParentID,PlanTitle,PlanText,CreateDate,ModifyDate,tasklimit,taskstartdate,taskenddate,warnbefortime,majorlevel,urgentlevel,execfreq,execday,planstatus,attachmentname) values(";
                 strSql += Planlist.parentID;
                 strSql = strSql + ",'" + EscapeSql(Planlist.plantitle) + "'";
                 strSql = strSql + ",'" + EscapeSql(Planlist.plantext) + "'";
                 strSql = strSql + ",'" + DateTime.Now.ToString() + "'";
                 strSql = strSql + ",'" + DateTime.Now.ToString() + "'";
-                strSql = strSql + "," + Planlist.tasklimit+"";
+                strSql = strSql + "," + Planlist.tasklimit;
                 strSql = strSql + "," + (Planlist.taskstartdate.Trim() == "" ? "null" : "'" + EscapeSql(Planlist.taskstartdate) + "'");
                 strSql = strSql + "," + (Planlist.taskenddate.Trim() == "" ? "null" : "'" + EscapeSql(Planlist.taskenddate) + "'");
                 strSql = strSql + "," + (Planlist.warnbefortime.Trim() == "" ? "null" : "'" + EscapeSql(Planlist.warnbefortime) + "'");
-                strSql = strSql + "," + Planlist.majorlevel + "";
-                strSql = strSql + "," + Planlist.urgentlevel + "";
-                strSql = strSql + "," + Planlist.execfreq + "";
+                strSql = strSql + "," + Planlist.majorlevel;
+                strSql = strSql + "," + Planlist.urgentlevel;
+                strSql = strSql + "," + Planlist.execfreq;
                 strSql = strSql + ",'" + EscapeSql(Planlist.execday) + "'";
-                strSql = strSql + "," + Planlist.planstatus + "";
+                strSql = strSql + "," + Planlist.planstatus;
                 strSql = strSql + ",'" + EscapeSql(Planlist.attachmentname) + "')";
                 Provider.Instance(Conn,DbContext).Execute(strSql);
                 result = 1;
@@ -1352,13 +1330,12 @@ namespace DMS.AccessDAL
                 {
                     return -2;
                 }
-                strSql = "";
                 strSql = "update  tblPlanlist set ";
 
                 strSql = strSql + "plantitle='" + EscapeSql(Planlist.plantitle) + "'";
                 strSql = strSql + ",plantext='" + EscapeSql(Planlist.plantext) + "'";
                 strSql = strSql + ",ModifyDate='" + DateTime.Now.ToString() + "'";
-                strSql = strSql + ",tasklimit=" + Planlist.tasklimit + "";
+                strSql = strSql + ",tasklimit=" + Planlist.tasklimit;
                 if (Planlist.taskstartdate.Trim() == "")
                 {
                     strSql += ",taskstartdate=null";
@@ -1383,11 +1360,11 @@ namespace DMS.AccessDAL
                 {
                     strSql = strSql + ",warnbefortime='" + EscapeSql(Planlist.warnbefortime) + "'";
                 }
-                strSql = strSql + ",majorlevel=" + Planlist.majorlevel + "";
-                strSql = strSql + ",urgentlevel=" + Planlist.urgentlevel + "";
-                strSql = strSql + ",execfreq=" + Planlist.execfreq + "";
+                strSql = strSql + ",majorlevel=" + Planlist.majorlevel;
+                strSql = strSql + ",urgentlevel=" + Planlist.urgentlevel;
+                strSql = strSql + ",execfreq=" + Planlist.execfreq;
                 strSql = strSql + ",execday='" + EscapeSql(Planlist.execday) + "'";
-                strSql = strSql + ",planstatus=" + Planlist.planstatus + "";
+                strSql = strSql + ",planstatus=" + Planlist.planstatus;
                 strSql = strSql + ",attachmentname='" + EscapeSql(Planlist.attachmentname) + "'";
                 strSql = strSql + " where ID=" + Planlist.id;
                 Provider.Instance(Conn,DbContext).Execute(strSql);
@@ -1410,9 +1387,7 @@ namespace DMS.AccessDAL
             int result = -1;
             try
             {
-                string strSql = "";
-
-                strSql = "delete from tblfileLinkPlan where PlanID=" + ID;
+                string strSql = "delete from tblfileLinkPlan where PlanID=" + ID;
                 Provider.Instance(Conn,DbContext).Execute(strSql);
                 strSql = "delete from tblPlanLinkNote where PlanID=" + ID;
                 Provider.Instance(Conn,DbContext).Execute(strSql);
